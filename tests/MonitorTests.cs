@@ -33,6 +33,28 @@ namespace ZalsaLia.Data.Tests
             Assert.False(File.Exists(file));
         }
 
+        [Fact]
+        public void RestoredSessionKeepsArchiving()
+        {
+            string file = ResultFiles.Write(mFolder, "a.txt", "Steel A", "70.5");
+            FileParams fileParams;
+            BSTier bsTier = ResultFiles.Connect("Monitor", out fileParams, file);
+            MonitorFileParams saved = (MonitorFileParams)fileParams;
+            saved.IsArchive = true;
+            saved.ArchivePath = mArchive;
+            MemoryStream stream = new MemoryStream();
+            saved.Save(stream);
+            stream.Position = 0;
+            saved.IsArchive = false;
+
+            MonitorFileParams restored = Assert.IsType<MonitorFileParams>(bsTier.StartSession(stream));
+            restored.FileListAdd(file);
+            restored.SampleIDs.Add(1);
+            bsTier.Acquire(AcquisitionType.Query);
+            Assert.True(File.Exists(Path.Combine(mArchive, "a.txt")));
+            Assert.True(File.Exists(file));
+        }
+
         private MonitorFileParams NewParams(MonitorFileParams.NewArchFilenameRate rate)
         {
             MonitorFileParams monitorParams = new MonitorFileParams();
