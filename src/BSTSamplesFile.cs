@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -107,6 +108,7 @@ namespace ZalsaLia.Data
             try
             {
                 formatter = new BinaryFormatter();
+                formatter.Binder = new SetupParamsBinder();
                 mFileParams = (FileParams)formatter.Deserialize(stream);
                 mISetupParams = (ISetupParams)mFileParams;
 
@@ -129,6 +131,29 @@ namespace ZalsaLia.Data
             }
 
             return mFileParams;
+        }
+
+        /// <summary>
+        /// Lets saved Query Setup Parameters name only types of this add-in and of the host's business
+        /// tier, and their lists, so that no other object is built from the stream
+        /// </summary>
+        private class SetupParamsBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                string name = new AssemblyName(assemblyName).Name;
+                Type type = null;
+                if (name == typeof(FileParams).Assembly.GetName().Name)
+                    type = typeof(FileParams).Assembly.GetType(typeName);
+                else if (name == typeof(BrowserSelectBaseParam).Assembly.GetName().Name)
+                    type = typeof(BrowserSelectBaseParam).Assembly.GetType(typeName);
+                else if (typeName == typeof(ArrayList).FullName)
+                    type = typeof(ArrayList);
+
+                if (type == null)
+                    throw new SerializationException("Unexpected type in Query Parameters - " + typeName);
+                return type;
+            }
         }
 
         /// <summary>

@@ -137,10 +137,17 @@ namespace ZalsaLia.Data
                     }
                 }
             }
-            // Must be list for new file
-            catch(SystemException)
+            // Must be list for new file; where none can be made either, the append's failure is told
+            catch(SystemException e)
 			{
-                SaveNewFile(fileToArchive);
+                try
+                {
+                    SaveNewFile(fileToArchive);
+                }
+                catch(BSTierException)
+                {
+                    throw new BSTierException(String.Format("Archive Failure. Failed appending File - {0} to File - {1}", fileToArchive, mLastCreatedFileName), e);
+                }
             }
 		}
 

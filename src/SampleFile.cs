@@ -245,10 +245,9 @@ namespace ZalsaLia.Data
 							token = token.Trim();
 							mSampleData.AddData( token );
 						}
-
-						token = GetToken();
 					}
 
+					token = GetToken();
 			}
 			// Each sample row also records the source file path and the file's creation time.
 			mSampleData.AddCol( "Filename", "System.String", true );
@@ -508,6 +507,7 @@ namespace ZalsaLia.Data
 											{
 												// A blank line ends the result block.
 												mFindState = FindState.Exit;
+												break;
 											}
 										}
 									}
@@ -735,6 +735,7 @@ namespace ZalsaLia.Data
 													AddDisplayElementRows( mElemDataRows, mElemTbl );
 												}
 												mFindState = FindState.Exit;
+												break;
 											}
 										}
 									}

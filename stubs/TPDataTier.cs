@@ -45,8 +45,8 @@ namespace Topos.TPDataTier
 
     /// <summary>
     /// Reads a text file line by line and splits the current line into tokens.
-    /// IsEndOfFile is true once the last line has been read; GetToken counts the tokens it
-    /// returns and gives null once it has passed the end of the line.
+    /// GetLine gives null once no line is left, and IsEndOfFile is then true; GetToken counts the
+    /// tokens it returns and gives null once it has passed the end of the line.
     /// </summary>
     public class FileTxt
     {
@@ -55,6 +55,7 @@ namespace Topos.TPDataTier
         private StreamReader mReader;
         private string mLine;
         private int mLineNum;
+        private bool mEndOfFile;
         private string[] mTokens;
         private int mCurrentToken;
 
@@ -92,6 +93,7 @@ namespace Topos.TPDataTier
             }
             mLine = null;
             mLineNum = 0;
+            mEndOfFile = false;
             mTokens = null;
             mCurrentToken = 0;
         }
@@ -107,7 +109,7 @@ namespace Topos.TPDataTier
 
         public bool IsEndOfFile
         {
-            get { return mReader == null || mReader.Peek() < 0; }
+            get { return mReader == null || mEndOfFile; }
         }
 
         public int LineNum
@@ -121,6 +123,7 @@ namespace Topos.TPDataTier
                 throw new DataTierEndOfFile("No line left to read");
             mLineNum++;
             mLine = mReader.ReadLine();
+            mEndOfFile = mLine == null;
             return mLine;
         }
 

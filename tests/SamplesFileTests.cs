@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Sherpa.SherpaBSTier;
 using Topos.DatabaseTypes;
 using Topos.TPDataTier;
@@ -92,6 +94,28 @@ namespace ZalsaLia.Data.Tests
         }
 
         [Fact]
+        public void LinesAroundTheBlocksAreReadOrPassedOver()
+        {
+            // A sample line that starts with a tab, and a note after blank lines past the result block
+            string noted = ResultFiles.Write(mFolder, "noted.txt", "Steel A", "70.5");
+            File.WriteAllText(noted, File.ReadAllText(noted).Replace("\nMethod", "\n\tMethod") + "\nPrinted by\tLab 1\n");
+            // The last element line ends the file
+            string unended = ResultFiles.Write(mFolder, "unended.txt", "Steel B", "68.1");
+            File.WriteAllText(unended, File.ReadAllText(unended).TrimEnd('\n'));
+            FileParams fileParams;
+            BSTier bsTier = ResultFiles.Connect("Samples File", out fileParams, noted, unended);
+
+            DataSet data = bsTier.GetBrowserData();
+            Assert.Equal(new[] { "Fe-Base", "Fe-Base" }, Column(data.Tables["Samples"], "Method"));
+            Assert.Equal(new[] { "Fe", "Cr", "Fe", "Cr" }, Column(data.Tables["Elements"], "Element"));
+
+            fileParams.SampleIDs.AddRange(new[] { 1, 2 });
+            fileParams.GetElemOrder.IsApplyElemOrder = true;
+            fileParams.GetElemOrder.Order.AddRange(new[] { "Cr", "Fe" });
+            Assert.Equal(new[] { "Cr", "Fe", "Cr", "Fe" }, Column(bsTier.Acquire(AcquisitionType.Query).Tables["Elements"], "Element"));
+        }
+
+        [Fact]
         public void AppendNeedsEarlierData()
         {
             FileParams fileParams;
@@ -152,6 +176,13 @@ namespace ZalsaLia.Data.Tests
 
             BSTierException e = Assert.Throws<BSTierException>(() => bsTier.StartSession(new MemoryStream(new byte[] { 1, 2, 3 })));
             Assert.Equal("Failed reading Query Parameters", e.Message);
+
+            // A stream that holds anything else is refused before it is built
+            stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new Hashtable());
+            stream.Position = 0;
+            e = Assert.Throws<BSTierException>(() => bsTier.StartSession(stream));
+            Assert.IsType<SerializationException>(e.InnerException);
         }
 
         [Fact]
