@@ -12,11 +12,11 @@ namespace ZalsaLia.Data
     {
         int IComparer.Compare( object x, object y)
         {
-            string path = (string) x;
-            string str2 = (string) y;
-            DateTime lastWriteTime = File.GetLastWriteTime(path);
-            DateTime time2 = File.GetLastWriteTime(str2);
-            return lastWriteTime.CompareTo(time2);
+            string pathX = (string) x;
+            string pathY = (string) y;
+            DateTime lastWriteTimeX = File.GetLastWriteTime(pathX);
+            DateTime lastWriteTimeY = File.GetLastWriteTime(pathY);
+            return lastWriteTimeX.CompareTo(lastWriteTimeY);
         }
     }
 }

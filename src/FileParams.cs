@@ -179,13 +179,13 @@ namespace ZalsaLia.Data
         /// </summary>
         public int GetEOFLineCnt( string filename)
         {
-            int num = -1;
-            object obj2 = this.mEOFLineCnt[filename];
-            if (obj2 != null)
+            int eofLineCnt = -1;
+            object lineCnt = this.mEOFLineCnt[filename];
+            if (lineCnt != null)
             {
-                num = (int) obj2;
+                eofLineCnt = (int) lineCnt;
             }
-            return num;
+            return eofLineCnt;
         }
 
         /// <summary>
@@ -252,17 +252,17 @@ namespace ZalsaLia.Data
             {
                 new BinaryFormatter().Serialize( stream, this);
             }
-            catch ( SerializationException exception)
+            catch ( SerializationException se)
             {
-                throw new BSTierException("Failed Saving Session Query params", exception);
+                throw new BSTierException("Failed Saving Session Query params", se);
             }
-            catch (TargetInvocationException exception2)
+            catch (TargetInvocationException te)
             {
-                throw new BSTierException("Failed Saving Session Query params", exception2);
+                throw new BSTierException("Failed Saving Session Query params", te);
             }
-            catch ( SystemException exception3)
+            catch ( SystemException ee)
             {
-                throw new BSTierException("Failed Saving Session Query Params", exception3);
+                throw new BSTierException("Failed Saving Session Query Params", ee);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace ZalsaLia.Data
         /// </summary>
         protected SampleBrowserParam( SerializationInfo info, StreamingContext ctxt ) : base( info, ctxt)
         {
-            int number = (int) info.GetValue("SampleBrowserVersion",typeof(int));
+            int version = (int) info.GetValue("SampleBrowserVersion",typeof(int));
         }
 
         public override void GetObjectData( SerializationInfo info, StreamingContext ctxt)
@@ -76,17 +76,17 @@ namespace ZalsaLia.Data
             {
                 new BinaryFormatter().Serialize( stream, this);
             }
-            catch ( SerializationException exception)
+            catch ( SerializationException se)
             {
-                throw new BSTierException("Failed Saving Session Query params", exception);
+                throw new BSTierException("Failed Saving Session Query params", se);
             }
-            catch (TargetInvocationException exception2)
+            catch (TargetInvocationException te)
             {
-                throw new BSTierException("Failed Saving Session Query params", exception2);
+                throw new BSTierException("Failed Saving Session Query params", te);
             }
-            catch ( SystemException exception3)
+            catch ( SystemException ee)
             {
-                throw new BSTierException("Failed Saving Session Query Params", exception3);
+                throw new BSTierException("Failed Saving Session Query Params", ee);
             }
         }
     }

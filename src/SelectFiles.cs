@@ -20,49 +20,49 @@ namespace ZalsaLia.Data
         /// </summary>
         public bool GetFiles( FileParams fileParams, string rootFilename)
         {
-            bool flag = false;
+            bool status = false;
             string defaultConnExt = fileParams.DefaultConnExt;
-            OpenFileDialog dialog1 = new OpenFileDialog();
-            dialog1.Multiselect = true;
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Multiselect = true;
             // Filter pattern is built from the current default extension, so it follows the last
             // file type picked.
-            dialog1.Filter = string.Format("ZalsaLia Result Files (*{0}) | *{0}", defaultConnExt);
-            dialog1.FilterIndex = 0;
+            dialog.Filter = string.Format("ZalsaLia Result Files (*{0}) | *{0}", defaultConnExt);
+            dialog.FilterIndex = 0;
             // Falls back to the C drive root when the folder of rootFilename is missing.
             if (Directory.Exists( System.IO.Path.GetDirectoryName(rootFilename)))
             {
-                dialog1.InitialDirectory = System.IO.Path.GetDirectoryName(rootFilename);
+                dialog.InitialDirectory = System.IO.Path.GetDirectoryName(rootFilename);
             }
             else
             {
-                dialog1.InitialDirectory = @"C:\";
+                dialog.InitialDirectory = @"C:\";
             }
-            dialog1.Title = "Select Multiple ZalsaLia Average or Line Result Files";
-            if (dialog1.ShowDialog() == DialogResult.OK)
+            dialog.Title = "Select Multiple ZalsaLia Average or Line Result Files";
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                if (dialog1.FileNames.Length > 0)
+                if (dialog.FileNames.Length > 0)
                 {
                     fileParams.FileListClear();
-                    foreach ( string str2 in dialog1.FileNames)
+                    foreach ( string fileName in dialog.FileNames)
                     {
-                        fileParams.FileListAdd(str2);
+                        fileParams.FileListAdd(fileName);
                     }
                     // Sorting reads each file's last write time, so files are in oldest-first
                     // order before the first one is taken.
                     fileParams.FileListSort();
                     // The oldest file's extension becomes the default for the next dialog.
                     fileParams.DefaultConnExt = System.IO.Path.GetExtension((string) fileParams.GetFileList[0]);
-                    flag = true;
+                    status = true;
                     Application.DoEvents();
                     Cursor.Current = Cursors.WaitCursor;
                 }
             }
             else
             {
-                flag = false;
+                status = false;
             }
-            this.mStatus = flag;
-            return flag;
+            this.mStatus = status;
+            return status;
         }
 
         public void Execute()
