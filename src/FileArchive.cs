@@ -13,14 +13,14 @@ namespace ZalsaLia.Data
 	public class FileArchive
 	{
         private string					mLastCreatedFileName;
-		private DateTime				mLastCreatedDataTime;
+		private DateTime				mLastCreatedDateTime;
         private string                  mFileToArchive;
         private	MonitorFileParams		mMonitorFileParams = null;
         
  		public FileArchive()
 		{
             mLastCreatedFileName = null;
-            mLastCreatedDataTime = new DateTime(2010, 1, 1);
+            mLastCreatedDateTime = new DateTime(2010, 1, 1);
         }
 		
         private void Archive(string fileToArchive)
@@ -47,13 +47,13 @@ namespace ZalsaLia.Data
             #region 	// Determine time from last created to add and compare to now
 
             if ( mMonitorFileParams.NewArchFilename_Rate == MonitorFileParams.NewArchFilenameRate.perHour)
-                now = mLastCreatedDataTime.AddHours(1);
+                now = mLastCreatedDateTime.AddHours(1);
             else if( mMonitorFileParams.NewArchFilename_Rate == MonitorFileParams.NewArchFilenameRate.perDay)
-                now = mLastCreatedDataTime.AddDays(1);
+                now = mLastCreatedDateTime.AddDays(1);
             else if( mMonitorFileParams.NewArchFilename_Rate == MonitorFileParams.NewArchFilenameRate.perWeek)
-                now = mLastCreatedDataTime.AddDays(7);
+                now = mLastCreatedDateTime.AddDays(7);
             else if( mMonitorFileParams.NewArchFilename_Rate == MonitorFileParams.NewArchFilenameRate.perMonth)
-                now = mLastCreatedDataTime.AddMonths(1);
+                now = mLastCreatedDateTime.AddMonths(1);
 
             #endregion
 
@@ -84,13 +84,13 @@ namespace ZalsaLia.Data
                 {
                     File.Copy(fileToArchive, strArchFile);
                     mLastCreatedFileName = strArchFile;
-                    mLastCreatedDataTime = DateTime.Now;
+                    mLastCreatedDateTime = DateTime.Now;
                 }
                 // if CreatedFileName is null it might be during a restart - use exisiting file data as your marker
                 else if (mLastCreatedFileName == null)
                 {
                     mLastCreatedFileName = strArchFile;
-                    mLastCreatedDataTime = File.GetCreationTime(strArchFile);
+                    mLastCreatedDateTime = File.GetCreationTime(strArchFile);
                     Archive(fileToArchive);
                 }
                 else
@@ -192,7 +192,7 @@ namespace ZalsaLia.Data
             mMonitorFileParams = monitorFileParams;
 
             mLastCreatedFileName = null;
-            mLastCreatedDataTime	= new DateTime(2010, 1, 1);
+            mLastCreatedDateTime	= new DateTime(2010, 1, 1);
 		}
 
         public void ArchiveFile(string fileToArchive)
