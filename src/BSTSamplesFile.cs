@@ -110,7 +110,7 @@ namespace ZalsaLia.Data
                 formatter = new BinaryFormatter();
                 formatter.Binder = new SetupParamsBinder();
                 mFileParams = (FileParams)formatter.Deserialize(stream);
-                mISetupParams = (ISetupParams)mFileParams;
+                mISetupParams = mFileParams;
 
                 if (mFileParams == null)
                     throw new BSTierException("Failed reading Query Parameters");

@@ -14,7 +14,6 @@ namespace ZalsaLia.Data
 	{
         private string					mLastCreatedFileName;
 		private DateTime				mLastCreatedDateTime;
-        private string                  mFileToArchive;
         private	MonitorFileParams		mMonitorFileParams = null;
         
  		public FileArchive()
@@ -200,8 +199,7 @@ namespace ZalsaLia.Data
 			// Archive if archiving is enabled
             if(mMonitorFileParams != null && mMonitorFileParams.IsArchive)
             {
-                mFileToArchive = fileToArchive;
-                Archive(mFileToArchive);
+                Archive(fileToArchive);
             }
         }
 

@@ -238,7 +238,7 @@ namespace ZalsaLia.Data
                     if (this.mTypeList[startID].ToString() != singleType)
                     {
                         // If the walk reaches index 0 without a mismatch, -1 is returned.
-                        return (startID = startID + 1);
+                        return startID + 1;
                     }
                     startID--;
                 }

@@ -253,7 +253,7 @@ namespace ZalsaLia.Data
 			mSampleData.AddCol( "Filename", "System.String", true );
 			mSampleData.AddData( Connection );
 			mSampleData.AddCol ( "FileDateTime", "System.String", true );
-			mSampleData.AddData( (object)File.GetCreationTime( Connection ) );
+			mSampleData.AddData( File.GetCreationTime( Connection ) );
 		}
 
 		/// <summary>
